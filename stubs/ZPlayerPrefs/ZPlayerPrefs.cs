@@ -1,0 +1,25 @@
+// Stand-in for ZPlayerPrefs (encrypted PlayerPrefs): no encryption here, values pass through to
+// UnityEngine.PlayerPrefs.
+using UnityEngine;
+
+public static class ZPlayerPrefs
+{
+	public static bool initialized { get; private set; }
+
+	// The password and salt only matter to the encryption, which this stand-in leaves out.
+	public static void Initialize(string newPassword, string newSalt) { initialized = true; }
+
+	public static int GetInt(string key) => PlayerPrefs.GetInt(key);
+	public static int GetInt(string key, int defaultValue) => PlayerPrefs.GetInt(key, defaultValue);
+	public static float GetFloat(string key) => PlayerPrefs.GetFloat(key);
+	public static float GetFloat(string key, float defaultValue) => PlayerPrefs.GetFloat(key, defaultValue);
+	public static string GetString(string key) => PlayerPrefs.GetString(key);
+	public static string GetString(string key, string defaultValue) => PlayerPrefs.GetString(key, defaultValue);
+	public static void SetInt(string key, int value) => PlayerPrefs.SetInt(key, value);
+	public static void SetFloat(string key, float value) => PlayerPrefs.SetFloat(key, value);
+	public static void SetString(string key, string value) => PlayerPrefs.SetString(key, value);
+	public static bool HasKey(string key) => PlayerPrefs.HasKey(key);
+	public static void DeleteKey(string key) => PlayerPrefs.DeleteKey(key);
+	public static void DeleteAll() => PlayerPrefs.DeleteAll();
+	public static void Save() => PlayerPrefs.Save();
+}
