@@ -1,7 +1,6 @@
 // Stands in for Unity's audio (AudioClip, AudioSource, AudioType) and its WWW loader for file:// addresses.
 // Clips hold real decoded samples (MP3 through NLayer); sources keep time as if playing, but nothing is heard.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -88,7 +87,7 @@ namespace UnityEngine
 		// Called by the engine once a frame, after LateUpdate.
 		internal static void AdvanceAll(float dt)
 		{
-			foreach (AudioSource s in new List<AudioSource>(Engine.All<AudioSource>())) {
+			foreach (AudioSource s in Engine.All<AudioSource>()) {
 				if (!s.playing) continue;
 				if (s.clip == null || !s.isActiveAndEnabled) { s.Stop(); continue; }
 				float len = s.clip.length;
