@@ -138,5 +138,6 @@ public class Manager : MonoBehaviour {
 
     public void ResetUICameraRotation()
     {
+        _cameraRoot.eulerAngles = new Vector3(0f, _cameraRoot.eulerAngles.y, 0f);
     }
 }
