@@ -28,6 +28,7 @@ public static class PrototypeScene
 		audioManager._audioSource = music;
 		audioManager._rhythmTool = rhythmTool;
 		manager._audioManager = audioManager;
+		manager._cameraRoot = Obj("CameraRoot").transform;
 		Fill(manager);
 
 		Obj("VisualizerFrequencyReporter").AddComponent<VisualizerFrequencyReporter>()._rhythmTool = rhythmTool;
@@ -39,7 +40,7 @@ public static class PrototypeScene
 		transition._transitionAnimator.runtimeAnimatorController = clips;
 
 		var uiContainer = Obj("VRUIContainer");
-		BuildRigs(uiContainer);
+		BuildRigs(uiContainer, manager._cameraRoot);
 		BuildUI(uiContainer.transform);
 
 		var quality = Obj("QualityManager").AddComponent<QualityManager>();
@@ -78,9 +79,10 @@ public static class PrototypeScene
 
 	// ---- VR rigs ----
 
-	static void BuildRigs(GameObject uiContainer)
+	static void BuildRigs(GameObject uiContainer, Transform cameraRoot)
 	{
 		var vr = Obj("VRTypesManager").AddComponent<VRTypesManager>();
+		vr._mouseLook = cameraRoot.gameObject.AddComponent<SimpleSmoothMouseLook>(); // mouse look turns the camera root
 		vr._vrUIContainer = uiContainer;
 		var sphere = Obj("_uiTransitionSphere");
 		vr._uiTransitionSphere = sphere.AddComponent<MatchTransformPosition>();
@@ -128,6 +130,8 @@ public static class PrototypeScene
 		var pulse = ui._loadingSongText.AddComponent<UIPingPongColorTween>();
 		pulse._endColor = new Color(1f, 1f, 1f, 0.2f); pulse.time = 1f;
 		ui._recenterPanel = Label(ui, "_recenterPanel", "Look straight ahead to recenter").gameObject;
+		var prompt = ui._recenterPanel.AddComponent<UIPingPongColorTween>();
+		prompt._endColor = new Color(1f, 1f, 1f, 0.2f); prompt.time = 0.5f;
 		ui._titleScreenParticles = new[] { Obj("TitleParticles", ui.transform).AddComponent<PlaygroundParticlesC>() };
 		ui._generalMenuParticles = new[] { Obj("MenuParticles", ui.transform).AddComponent<PlaygroundParticlesC>() };
 
@@ -156,9 +160,15 @@ public static class PrototypeScene
 
 		ui._titleScreen = Panel<UITitleScreenController>(ui, "_titleScreen");
 		Label(ui._titleScreen, "Heading", "Music Visualizer");
+		Label(ui._titleScreen, "CardboardHint", "Put your phone in a Cardboard viewer").gameObject.AddComponent<DisableOnPlatform>().platforms =
+			new[] { RuntimePlatform.LinuxPlayer, RuntimePlatform.WindowsPlayer, RuntimePlatform.OSXPlayer };
 		Fill(ui._titleScreen);
 
 		ui._settings = Panel<UISettingsController>(ui, "_settings");
+		Label(ui._settings, "Heading", "Settings");
+		ui._settings._qualityLowSelected = Label(ui._settings, "_qualityLowSelected", "✓ Low").gameObject;
+		ui._settings._qualityMidSelected = Label(ui._settings, "_qualityMidSelected", "✓ Mid").gameObject;
+		ui._settings._qualityHighSelected = Label(ui._settings, "_qualityHighSelected", "✓ High").gameObject;
 		Fill(ui._settings);
 
 		ui._purchase = Panel<UIPurchaseController>(ui, "_purchase");
