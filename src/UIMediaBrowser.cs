@@ -730,6 +730,9 @@ public class UIMediaBrowser : MonoBehaviour {
 		while (ii < mediaFilesInfo.Count) {
 			string artistName;
 			try{
+				if (mediaFilesInfo[ii].artistName == null) {
+					mediaFilesInfo[ii].artistName= "Unknown";
+				}
 				artistName= mediaFilesInfo[ii].artistName;
 			}catch{
 				artistName= "Unknown";
@@ -807,13 +810,6 @@ public class UIMediaBrowser : MonoBehaviour {
 				}
 
 			}
-			// A null artist name is replaced only after all its songs are grouped, since the inner
-			// loop compares each entry's artistName with ma.name and renaming first would stop the
-			// match.
-			if (ma.name == null) {
-				ma.name = "Unknown";
-			}
-
 			if (isNewArtist) {
 				mediaArtists.Add (ma);
 			} else {
