@@ -102,8 +102,10 @@ public class UIMediaBrowser : MonoBehaviour {
 
 	public void OnAlphabetPip(string letter){
 		int idx= 0;
+		int count= 0;
 		switch (currentView) {
 		case mediaViews.Album:
+			count= mediaAlbums.Count;
 			for (idx= 0; idx < mediaAlbums.Count; idx++) {
 				if (mediaAlbums [idx].name == null || mediaAlbums [idx].name == string.Empty ) {
 					break;
@@ -116,6 +118,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		case mediaViews.AlbumSongs:
 			break;
 		case mediaViews.Artist:
+			count= mediaArtists.Count;
 			for (idx= 0; idx < mediaArtists.Count; idx++) {
 				if (mediaArtists [idx].name == null || mediaArtists [idx].name == string.Empty) {
 					break;
@@ -128,6 +131,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		case mediaViews.ArtistAlbums:
 			break;
 		case mediaViews.Song:
+			count= mediaSongs.Count;
 			for (idx= 0; idx < mediaSongs.Count; idx++) {
 				if (mediaSongs [idx].artistName == null || mediaSongs [idx].artistName == string.Empty) {
 					break;
@@ -141,9 +145,11 @@ public class UIMediaBrowser : MonoBehaviour {
 			break;
 		}
 		// The index of the first match becomes its page. For example, index 40 at 18 per page
-		// opens page index 2. If no name matches, idx equals the count, which points one page past
-		// the last item. The loop also stops early at the first empty or null name.
-		browseOffset= idx / itemsPerPage;
+		// opens page index 2. If no name matches, idx equals the count and the page stays as it
+		// is. The loop also stops early at the first empty or null name.
+		if (idx < count) {
+			browseOffset= idx / itemsPerPage;
+		}
 		PopulateButtons ();
 	}
 
