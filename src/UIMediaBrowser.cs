@@ -209,9 +209,9 @@ public class UIMediaBrowser : MonoBehaviour {
 		PopulateButtons();
 	}
 
-	public void ViewArtistsAlbums(int artistId){
+	public void ViewArtistsAlbums(int artistId, int offset= 0){
 		currentView= mediaViews.ArtistAlbums;
-		browseOffset= 0;
+		browseOffset= offset;
 		PopulateButtons (artistId);
 	}
 
@@ -243,7 +243,8 @@ public class UIMediaBrowser : MonoBehaviour {
 			return;
 		}
 		browseOffset+= direction;	
-		PopulateButtons ();
+		// An artist's albums and an album's songs need their ids, which the view's buttons hold.
+		PopulateButtons (mediaButtons [0].artistId, mediaButtons [0].albumId);
 	}
 
 	void UpdateNavButtons(int count){
@@ -916,7 +917,7 @@ public class UIMediaBrowser : MonoBehaviour {
 			ViewArtists (vhi.viewOffset);
 			break;
 		case UIMediaBrowser.mediaViews.ArtistAlbums:
-			ViewArtistsAlbums (vhi.artistId);
+			ViewArtistsAlbums (vhi.artistId, vhi.viewOffset);
 			break;
 		case UIMediaBrowser.mediaViews.Album:
 			ViewAlbums (vhi.viewOffset);
@@ -924,7 +925,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		}
 
 		// The entry is removed only after the view is restored. AlbumSongs and Song entries are
-		// removed without changing the view, and ArtistAlbums always returns to page 0.
+		// removed without changing the view.
 		viewHistory.RemoveAt (viewHistory.Count - 1);
 	}
 
