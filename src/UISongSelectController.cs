@@ -50,6 +50,8 @@ public class UISongSelectController : MonoBehaviour
 
 	void OnBackButton()
 	{
+		// Leaving would stop a scan for good, so the back key waits, as the hidden Back button does.
+		if( !_newBrowserBackButton.gameObject.activeSelf ) return;
 		// Guarded because the back event can fire while UIManager is absent.
 		if( UIManager.instance != null ) UIManager.instance.InitTitleScreen ();
 	}
