@@ -218,6 +218,7 @@ public static class PrototypeScene
 		item._button = browser._mediaFileButton.AddComponent<Button>();
 		item._vrInteractiveItem = browser._mediaFileButton.AddComponent<VRInteractiveItem>();
 		Fill(item);
+		Label(item._fileNotFoundNotify.transform, "Text", "File not found");
 		browser._alphabetPip = Prefab("Pip");
 		var pip = browser._alphabetPip.AddComponent<UIAlphabetPip>();
 		pip._button = browser._alphabetPip.AddComponent<Button>();
