@@ -102,8 +102,10 @@ public class UIMediaBrowser : MonoBehaviour {
 
 	public void OnAlphabetPip(string letter){
 		int idx= 0;
+		int count= 0;
 		switch (currentView) {
 		case mediaViews.Album:
+			count= mediaAlbums.Count;
 			for (idx= 0; idx < mediaAlbums.Count; idx++) {
 				if (mediaAlbums [idx].name == null || mediaAlbums [idx].name == string.Empty ) {
 					break;
@@ -116,6 +118,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		case mediaViews.AlbumSongs:
 			break;
 		case mediaViews.Artist:
+			count= mediaArtists.Count;
 			for (idx= 0; idx < mediaArtists.Count; idx++) {
 				if (mediaArtists [idx].name == null || mediaArtists [idx].name == string.Empty) {
 					break;
@@ -128,6 +131,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		case mediaViews.ArtistAlbums:
 			break;
 		case mediaViews.Song:
+			count= mediaSongs.Count;
 			for (idx= 0; idx < mediaSongs.Count; idx++) {
 				if (mediaSongs [idx].artistName == null || mediaSongs [idx].artistName == string.Empty) {
 					break;
@@ -141,9 +145,11 @@ public class UIMediaBrowser : MonoBehaviour {
 			break;
 		}
 		// The index of the first match becomes its page. For example, index 40 at 18 per page
-		// opens page index 2. If no name matches, idx equals the count, which points one page past
-		// the last item. The loop also stops early at the first empty or null name.
-		browseOffset= idx / itemsPerPage;
+		// opens page index 2. If no name matches, idx equals the count and the page stays as it
+		// is. The loop also stops early at the first empty or null name.
+		if (idx < count) {
+			browseOffset= idx / itemsPerPage;
+		}
 		PopulateButtons ();
 	}
 
@@ -203,9 +209,9 @@ public class UIMediaBrowser : MonoBehaviour {
 		PopulateButtons();
 	}
 
-	public void ViewArtistsAlbums(int artistId){
+	public void ViewArtistsAlbums(int artistId, int offset= 0){
 		currentView= mediaViews.ArtistAlbums;
-		browseOffset= 0;
+		browseOffset= offset;
 		PopulateButtons (artistId);
 	}
 
@@ -237,7 +243,8 @@ public class UIMediaBrowser : MonoBehaviour {
 			return;
 		}
 		browseOffset+= direction;	
-		PopulateButtons ();
+		// An artist's albums and an album's songs need their ids, which the view's buttons hold.
+		PopulateButtons (mediaButtons [0].artistId, mediaButtons [0].albumId);
 	}
 
 	void UpdateNavButtons(int count){
@@ -730,6 +737,9 @@ public class UIMediaBrowser : MonoBehaviour {
 		while (ii < mediaFilesInfo.Count) {
 			string artistName;
 			try{
+				if (mediaFilesInfo[ii].artistName == null) {
+					mediaFilesInfo[ii].artistName= "Unknown";
+				}
 				artistName= mediaFilesInfo[ii].artistName;
 			}catch{
 				artistName= "Unknown";
@@ -807,13 +817,6 @@ public class UIMediaBrowser : MonoBehaviour {
 				}
 
 			}
-			// A null artist name is replaced only after all its songs are grouped, since the inner
-			// loop compares each entry's artistName with ma.name and renaming first would stop the
-			// match.
-			if (ma.name == null) {
-				ma.name = "Unknown";
-			}
-
 			if (isNewArtist) {
 				mediaArtists.Add (ma);
 			} else {
@@ -914,7 +917,7 @@ public class UIMediaBrowser : MonoBehaviour {
 			ViewArtists (vhi.viewOffset);
 			break;
 		case UIMediaBrowser.mediaViews.ArtistAlbums:
-			ViewArtistsAlbums (vhi.artistId);
+			ViewArtistsAlbums (vhi.artistId, vhi.viewOffset);
 			break;
 		case UIMediaBrowser.mediaViews.Album:
 			ViewAlbums (vhi.viewOffset);
@@ -922,7 +925,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		}
 
 		// The entry is removed only after the view is restored. AlbumSongs and Song entries are
-		// removed without changing the view, and ArtistAlbums always returns to page 0.
+		// removed without changing the view.
 		viewHistory.RemoveAt (viewHistory.Count - 1);
 	}
 
