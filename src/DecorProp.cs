@@ -36,7 +36,6 @@ public class DecorProp : MonoBehaviour {
 		InvokeRepeating("CheckDistanceBehindPlayer", 1.0f, 1.0f);
 		
 		cachedMeshRenderers = gameObject.GetComponentsInChildren<MeshRenderer>();
-		// Counted here but not used in the code shown.
 		materialStyleEnumLength = System.Enum.GetValues(typeof(materialStyles)).Length;
 	}
 	
@@ -71,6 +70,10 @@ public class DecorProp : MonoBehaviour {
 	}
 	
 	public void RandomizeMaterial() {
+		currentMaterialStyle = (materialStyles)Random.Range(0, materialStyleEnumLength);
+		foreach(MeshRenderer mr in cachedMeshRenderers) {
+			mr.sharedMaterial = currentMaterialStyle == materialStyles.Plain ? plainMaterial : wireframeMaterial;
+		}
 	}
 	
 	//every second, check the player's position and see if this prop is
