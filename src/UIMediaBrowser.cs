@@ -893,6 +893,11 @@ public class UIMediaBrowser : MonoBehaviour {
 		UISongSelectController.LoadSong (ms);
 	}
 
+	public Song GetNextSong(Song current){
+		int idx= RetrieveSongIndex (current.id) + 1;
+		return (idx > 0 && idx < mediaSongs.Count) ? mediaSongs [idx] : null;
+	}
+
 	public void AddViewHistory(int artistId, int albumId, mediaViews viewType){
 		ViewHistoryInstance vhi= new ViewHistoryInstance ();
 		vhi.artistId = artistId;

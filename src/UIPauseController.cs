@@ -64,6 +64,9 @@ public class UIPauseController : MonoBehaviour {
     }
 
     public void OnClickSkipToNextSong() {
+        Song next = UIMediaBrowser.instance.GetNextSong(AudioManager.currentSong);
+        Manager.instance.SelectNewSong();
+        if(next != null) UISongSelectController.LoadSong(next);
     }
 
     public void OnClickRecenter() {
