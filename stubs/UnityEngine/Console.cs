@@ -36,6 +36,7 @@ namespace UnityEngine
 			switch (command)
 			{
 				case "click":
+					Engine.RunStarts();   // a tap reaches the UI after the Starts of panels shown the frame before, as in Unity
 					var button = Find(arg)?.GetComponent<Button>();
 					if (button == null) Engine.Print("(no active button " + arg + ")");
 					else if (!button.Click()) Engine.Print("(" + arg + " is not interactable)");

@@ -161,7 +161,7 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunStarts()
+		internal static void RunStarts()
 		{
 			for (int pass = 0; pass < 20; pass++)
 			{
