@@ -51,8 +51,9 @@ public static class PrototypeScene
 		var locomotion = Obj("Locomotion").AddComponent<Locomotion>();
 		locomotion._musicRef = music;
 		locomotion._rigidbody = locomotion.gameObject.AddComponent<Rigidbody>();
-		locomotion.multiplier = 2f; locomotion.multiplierMax = 6f;
-		locomotion.mediumSpeedThreshold = 60f; locomotion.highSpeedThreshold = 150f;
+		// The analysis gives onset strengths of about 0.1-0.8, and the force is strength x deltaTime x multiplier.
+		locomotion.multiplier = 50000f; locomotion.multiplierMax = 150000f;
+		locomotion.mediumSpeedThreshold = 100f; locomotion.highSpeedThreshold = 300f;
 		Fill(locomotion);
 
 		var rail = Obj("RailGenerator").AddComponent<RailGenerator>();
@@ -280,7 +281,8 @@ public static class PrototypeScene
 		var scale = Obj("ScaleObject").AddComponent<AVScaleTweener>();
 		scale.maxScale = new Vector3(3f, 3f, 3f);
 		scale.useX = scale.useY = scale.useZ = scale.useBass = true;
-		scale.bassThreshold = 0.5f;
+		scale.bassThreshold = 0.1f;
+		scale.scaleEaseFactor = scale.scaleEaseFactorMax = 8f;
 
 		var wireObject = Obj("WireframeObject");
 		wireObject.AddComponent<MeshFilter>().sharedMesh = Cube();
@@ -293,7 +295,8 @@ public static class PrototypeScene
 
 		var light = Obj("PulseLight").AddComponent<LightIntensityTweener>();
 		light.maxIntensity = 4f; light.maxRange = 40f;
-		light.useBass = light.useMid = true; light.divideMultiplier = 2f;
+		light.useBass = light.useAllSmoothedMagnitude = true; light.divideMultiplier = 1f;
+		light.intensityEaseFactor = light.rangeEaseFactor = 5f;
 
 		var burst = Obj("ParticleBurst").AddComponent<AVParticleOneShot>();
 		burst._particles = new[] { Obj("Burst", burst.transform).AddComponent<PlaygroundParticlesC>() };
