@@ -90,6 +90,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
     {
        
         Debug.Log("RestorePurchases()");
+        m_AppleExtensions.RestoreTransactions(OnTransactionsRestored);
     }
 
 
