@@ -9,10 +9,8 @@ public class FileBrowserDoubleClickOnHoverClick : MonoBehaviour
 	public UnityEngine.UI.Button _button;
 	public UI_FileBrowser _fileBrowser;
 
-	void Start()
+	void OnEnable()
 	{
-		// Subscribed in Start but removed in OnDisable, so after a disable and re-enable the hover
-		// no longer fires.
 		_hoverButton.OnBarFilled += CallMethod;
 	}
 
