@@ -43,7 +43,8 @@ namespace UnityEngine
 		internal static bool DoButton(string text)
 		{
 			Record("button", text);
-			if (armed && pending != null && (text ?? "").StartsWith(pending, System.StringComparison.Ordinal))
+			// A line break in a label is typed as \n, as `screen` shows it.
+			if (armed && pending != null && (text ?? "").Replace("\n", "\\n").StartsWith(pending, System.StringComparison.Ordinal))
 			{
 				pending = null;
 				armed = false;
