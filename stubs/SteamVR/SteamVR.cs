@@ -1,5 +1,5 @@
 // Stand-in for the SteamVR plug-in (SteamVR_TrackedObject, SteamVR_Controller): no headset here; a test
-// or driver sets each controller's trigger touch and velocities.
+// or driver switches each controller on or off and sets its trigger touch and velocities.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,6 +19,12 @@ public class SteamVR_Controller
 
 	static readonly Dictionary<int, Device> devices = new Dictionary<int, Device>();
 	static SteamVR_Controller() { Engine.ResetStandIns += devices.Clear; }
+
+	// For a test or driver: a controller switched on or off; SteamVR shows or hides the tracked objects that follow it.
+	public static void SetConnected(int deviceIndex, bool connected)
+	{
+		foreach (var t in Engine.All<SteamVR_TrackedObject>()) if ((int)t.index == deviceIndex) t.gameObject.SetActive(connected);
+	}
 
 	// One device per index, kept for the whole run.
 	public static Device Input(int deviceIndex)
