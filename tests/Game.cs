@@ -2,6 +2,8 @@
 // and drives it with the console's commands, keeping what the player printed.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,8 +22,14 @@ public sealed class Game : IDisposable
 		if (boot) Launch();
 	}
 
+	// The scripts' static fields as a new process has them: each launch starts from these.
+	static readonly (FieldInfo f, object v)[] statics = typeof(GlobalManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToArray();
+
 	public void Launch()
 	{
+		foreach (var (f, v) in statics) f.SetValue(null, v);
 		Program.Boot();
 		Run("wait 3.1");
 	}
