@@ -241,6 +241,7 @@ public static class PrototypeScene
 		scroll._scrollRect = browser._mediaGrid.gameObject.AddComponent<ScrollRect>();
 		Fill(scroll);
 		Fill(songSelect);
+		songSelect._processingSong.gameObject.SetActive(false);
 	}
 
 	static UIRatingStar[] Stars(PostShowController post, string name, Action<int> rate)

@@ -103,7 +103,8 @@ namespace UnityEngine
 			foreach (var go in Engine.SceneObjects())
 			{
 				if (!go.activeInHierarchy || (where != null && !where(go))) continue;
-				if (go.name == name || go.transform.Path().EndsWith("/" + name)) return go;
+				string path = go.transform.Path();
+				if (go.name == name || path == name || path.EndsWith("/" + name)) return go;
 			}
 			return null;
 		}
