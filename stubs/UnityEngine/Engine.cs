@@ -33,7 +33,7 @@ namespace UnityEngine
 		class Invocation { public MonoBehaviour target; public string method; public float time, rate; public int frame; }
 		static readonly List<Routine> routines = new List<Routine>();
 		static readonly List<Invocation> invokes = new List<Invocation>();
-		static List<Action> laters = new List<Action>();
+		static List<KeyValuePair<int, Action>> laters = new List<KeyValuePair<int, Action>>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 
 		public static void Print(string line) { Out.WriteLine(line); Out.Flush(); }
@@ -94,7 +94,7 @@ namespace UnityEngine
 			return components.OfType<T>().Where(c => !c.destroyed && c.gameObject.InScene).ToArray();
 		}
 
-		public static void Later(Action a) { laters.Add(a); }
+		public static void Later(Action a) { laters.Add(new KeyValuePair<int, Action>(Time.frameCount, a)); }
 
 		// ---- the frame ----
 
@@ -333,11 +333,11 @@ namespace UnityEngine
 				if (m == null) Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
 				else Call(inv.target, m, null);
 			}
-			var now = laters;
-			laters = new List<Action>();
+			var now = laters.Where(l => l.Key < Time.frameCount).ToList();
+			laters.RemoveAll(l => l.Key < Time.frameCount);
 			foreach (var a in now)
 			{
-				try { a(); } catch (Exception e) { LogException(e); }
+				try { a.Value(); } catch (Exception e) { LogException(e); }
 			}
 		}
 

@@ -106,7 +106,7 @@ namespace UnityEngine.Purchasing
 		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
 		{
 			var store = new StandInStore.Store(listener, builder.products.Select(d => new Product(d)).ToArray());
-			StandInStore.NextFrame(() =>
+			Engine.Later(() =>
 			{
 				Engine.Print("Store: initialized with " + store.products.all.Length + " products (stand-in store; nothing is charged)");
 				listener.OnInitialized(store, store);
@@ -128,16 +128,6 @@ namespace UnityEngine.Purchasing
 
 		public static void Reset() { attempts.Clear(); approving = false; receipts = 0; }
 
-		// Runs a on a frame after the current one (Engine.Later alone would run it later in this frame
-		// when called from an Update).
-		internal static void NextFrame(Action a)
-		{
-			int called = Time.frameCount;
-			Action run = null;
-			run = () => { if (Time.frameCount <= called) Engine.Later(run); else a(); };
-			Engine.Later(run);
-		}
-
 		internal class Store : IStoreController, IExtensionProvider, IAppleExtensions
 		{
 			readonly IStoreListener listener;
@@ -151,7 +141,7 @@ namespace UnityEngine.Purchasing
 				if (product == null) { Debug.LogError("Store: trying to purchase a null product"); return; }
 				attempts.Add(product.definition.id);
 				bool approve = approving;
-				NextFrame(() =>
+				Engine.Later(() =>
 				{
 					if (!approve)
 					{
@@ -170,7 +160,7 @@ namespace UnityEngine.Purchasing
 
 			public void RestoreTransactions(Action<bool> callback)
 			{
-				NextFrame(() =>
+				Engine.Later(() =>
 				{
 					Engine.Print("Store: restore finished, nothing to restore");
 					callback?.Invoke(true);
