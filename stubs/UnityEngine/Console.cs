@@ -53,6 +53,7 @@ namespace UnityEngine
 					Engine.Frame();
 					break;
 				case "press":
+					Engine.RunStarts();   // like a tap, the headset button reaches what the last frame showed after its Starts
 					VRGaze.Press();
 					Engine.Frame();
 					break;

@@ -480,8 +480,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 		public static float unscaledTime { get; internal set; }
 		public static float unscaledDeltaTime { get; internal set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get; internal set; }
@@ -504,13 +502,11 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Print(message == null ? "Null" : message.ToString()); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Engine.Print("Warning: " + message); }
 		public static void LogError(object message) { Engine.Print("Error: " + message); }
 		public static void LogException(Exception exception) { Engine.LogException(exception); }
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
 	}
 
 	public enum RuntimePlatform
@@ -523,8 +519,6 @@ namespace UnityEngine
 	{
 		static string s_PersistentDataPath;
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static int targetFrameRate = -1;
 		public static string lastOpenedURL;
 
@@ -591,11 +585,7 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool anyKeyDown { get { return down.Count > 0; } }
-		public static bool anyKey { get { return down.Count > 0; } }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	public static class PlayerPrefs
