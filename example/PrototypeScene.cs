@@ -213,8 +213,8 @@ public static class PrototypeScene
 		songSelect._iOSMusicBrowser = Obj("_iOSMusicBrowser", songSelect.transform).AddComponent<iOSMusic>();
 		Fill(songSelect._iOSMusicBrowser);
 
-		// The older file browser, with one entry that a filled gaze bar double-clicks.
-		songSelect._fileBrowser = Obj("_fileBrowser", songSelect.transform).AddComponent<UI_FileBrowser>();
+		// The older file browser in its root (hidden), with one entry that a filled gaze bar double-clicks.
+		songSelect._fileBrowser = Obj("_fileBrowser", songSelect._fileBrowserRoot.transform).AddComponent<UI_FileBrowser>();
 		var entry = Btn(songSelect._fileBrowser.transform, "Entry", "Music");
 		var doubleClick = entry.gameObject.AddComponent<FileBrowserDoubleClickOnHoverClick>();
 		doubleClick._button = entry;

@@ -102,7 +102,10 @@ public class DeviceTests
 		using (var game = new Game())
 		{
 			const string selected = "File browser: selected Entry (double click)";
-			Assert.DoesNotContain("File browser", game.Run("click _buttonPressSettingsButton", "click _closeButton", "click _startButton", "wait 2", "gaze Entry", "wait 1.5", "gaze"));
+			game.Run("click _buttonPressSettingsButton", "click _closeButton", "click _startButton", "wait 2");
+			Assert.False(game.Shows("_fileBrowser/Entry"));
+			UISongSelectController.instance._fileBrowserRoot.SetActive(true);
+			Assert.DoesNotContain("File browser", game.Run("gaze Entry", "wait 1.5", "gaze"));
 			Assert.Contains(selected, game.Run("gaze Entry", "wait 2.1"));
 			Assert.Contains(selected, game.Run("gaze", "key Escape", "wait 2", "click _startButton", "wait 2", "gaze Entry", "wait 2.1"));
 		}

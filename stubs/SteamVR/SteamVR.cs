@@ -52,7 +52,6 @@ public class SteamVR_Controller
 			changeFrame[mask] = Time.frameCount;
 		}
 
-		public bool GetTouch(ulong mask) => (touched & mask) != 0;
 		public bool GetTouchDown(ulong mask) => Consume(ref downPending, mask);
 		public bool GetTouchUp(ulong mask) => Consume(ref upPending, mask);
 

@@ -31,25 +31,13 @@ namespace UnityEngine
 			c._frequency = frequency;
 			return c;
 		}
-
-		// Copies interleaved samples from offsetSamples (per channel) on; what lies past the end reads as 0.
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			if (data == null || !isReadyToPlay) return false;
-			int start = Math.Max(0, offsetSamples) * _channels;
-			int n = Math.Max(0, Math.Min(data.Length, this.data.Length - start));
-			if (n > 0) Array.Copy(this.data, start, data, 0, n);
-			Array.Clear(data, n, data.Length - n);
-			return true;
-		}
 	}
 
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
 		public bool loop;
-		public float volume = 1f;
-		bool playing, paused;
+		bool playing;
 		float _time;
 
 		public bool isPlaying { get { return playing && clip != null; } }
@@ -64,23 +52,16 @@ namespace UnityEngine
 			if (clip == null || !clip.isReadyToPlay || !isActiveAndEnabled) return;
 			if (_time >= clip.length) _time = 0f;
 			playing = true;
-			paused = false;
 		}
 
 		public void Pause()
 		{
-			if (playing) paused = true;
 			playing = false;
-		}
-
-		public void UnPause()
-		{
-			if (paused) Play();
 		}
 
 		public void Stop()
 		{
-			playing = paused = false;
+			playing = false;
 			_time = 0f;
 		}
 

@@ -50,8 +50,6 @@ namespace UnityEngine
 		}
 
 		public void Sleep() { accel = Vector3.zero; dv = Vector3.zero; sleeping = true; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() => sleeping;
 
 		internal void Integrate(float dt)
 		{

@@ -49,7 +49,6 @@ namespace UnityEngine.Purchasing
 	{
 		public ProductDefinition definition { get; }
 		public string receipt { get; internal set; }
-		public bool hasReceipt => receipt != null;
 		internal Product(ProductDefinition d) { definition = d; }
 	}
 

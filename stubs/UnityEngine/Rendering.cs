@@ -9,8 +9,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 
 		/// <summary>The first enabled camera on an active object in the scene.</summary>
@@ -123,7 +121,6 @@ namespace UnityEngine
 		public Vector2[] uv2 { get => Copy(uv2s); set => uv2s = Copy(value); }
 		public Vector4[] tangents { get => Copy(tans); set => tans = Copy(value); }
 		public Color[] colors { get => Copy(cols); set => cols = Copy(value); }
-		public int vertexCount => verts.Length;
 
 		/// <summary>All sub-meshes' indices; setting makes a single sub-mesh.</summary>
 		public int[] triangles
@@ -166,19 +163,6 @@ namespace UnityEngine
 			tans = new Vector4[0]; cols = new Color[0];
 			for (int i = 0; i < subs.Count; i++) subs[i] = new int[0];
 		}
-
-		public void RecalculateNormals()
-		{
-			var n = new Vector3[verts.Length];
-			foreach (int[] s in subs)
-				for (int i = 0; i + 2 < s.Length; i += 3)
-				{
-					Vector3 f = Vector3.Cross(verts[s[i + 1]] - verts[s[i]], verts[s[i + 2]] - verts[s[i]]);
-					n[s[i]] += f; n[s[i + 1]] += f; n[s[i + 2]] += f;
-				}
-			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-			norms = n;
-		}
 	}
 
 	public class Texture : Object
@@ -207,16 +191,6 @@ namespace UnityEngine
 				return true;
 			}
 			catch (Exception) { return false; }
-		}
-
-		/// <summary>The pixel at (x, y), y counted from the bottom as in Unity; coordinates are clamped.</summary>
-		public Color GetPixel(int x, int y)
-		{
-			if (rgba == null || width <= 0 || height <= 0) return Color.white;
-			x = Mathf.Clamp(x, 0, width - 1);
-			y = Mathf.Clamp(y, 0, height - 1);
-			int o = ((height - 1 - y) * width + x) * 4;
-			return new Color(rgba[o] / 255f, rgba[o + 1] / 255f, rgba[o + 2] / 255f, rgba[o + 3] / 255f);
 		}
 
 		/// <summary>The pixels as a PNG file (RGBA, 8 bits); a texture without an image is white.</summary>
@@ -292,13 +266,8 @@ namespace UnityEngine
 	{
 		public RuntimeAnimatorController runtimeAnimatorController;
 		Dictionary<string, bool> bools;
-		List<string> triggers;
 
 		public void SetBool(string name, bool value) { (bools ??= new Dictionary<string, bool>())[name] = value; }
-		public bool GetBool(string name) => bools != null && bools.TryGetValue(name, out bool v) && v;
-		/// <summary>Triggers are kept in the order set (no state machine runs to consume them).</summary>
-		public void SetTrigger(string name) { (triggers ??= new List<string>()).Add(name); }
-		internal IEnumerable<KeyValuePair<string, bool>> boolParameters => bools ?? new Dictionary<string, bool>();
 	}
 
 	public class Animation : Behaviour

@@ -89,16 +89,10 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		float min = 0f, max = 1f, val;
+		float val;   // from 0 to 1, Unity's default range
 
-		public float minValue { get => min; set { min = value; this.value = val; } }
-		public float maxValue { get => max; set { max = value; this.value = val; } }
-		public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
-		public float normalizedValue
-		{
-			get => Mathf.Approximately(min, max) ? 0f : Mathf.InverseLerp(min, max, val);
-			set => this.value = Mathf.Lerp(min, max, value);
-		}
+		public float value { get => val; set => val = Mathf.Clamp01(value); }
+		public float normalizedValue { get => val; set => this.value = value; }
 	}
 
 	public class ScrollRect : MonoBehaviour
@@ -110,7 +104,5 @@ namespace UnityEngine.UI
 			get => pos;
 			set => pos = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
 		}
-		public float horizontalNormalizedPosition { get => pos.x; set => normalizedPosition = new Vector2(value, pos.y); }
-		public float verticalNormalizedPosition { get => pos.y; set => normalizedPosition = new Vector2(pos.x, value); }
 	}
 }

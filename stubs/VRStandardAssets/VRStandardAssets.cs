@@ -85,7 +85,6 @@ namespace VRStandardAssets.Utils
 		float timer;
 		bool filled;
 
-		public bool IsFilled => filled;
 		public float progress => m_Duration > 0f ? Mathf.Clamp01(timer / m_Duration) : (filled ? 1f : 0f);
 
 		void Update()
