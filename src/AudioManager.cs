@@ -82,9 +82,7 @@ public class AudioManager : MonoBehaviour {
 			
 		    if (!string.IsNullOrEmpty(www.error)) {
 		        Debug.LogError("WWW download had an error:" + www.error);
-				// Yielding here does not stop the coroutine, so the clip is still fed to
-				// RhythmTool after an error.
-				yield return null;
+				yield break;
 		    }
 			Debug.Log("Feeding Rhythm Tool");
 			_rhythmTool.Stop();

@@ -48,13 +48,12 @@ public class DecorProp : MonoBehaviour {
 		if(canBeFlipped) {
 			// A coin toss: Random.Range with int arguments excludes 2, so it returns 0 or 1.
 			if(Random.Range( 0, 2 ) == 1) {
-				// isFlipped is never assigned, so it is always false; only this branch swaps the
-				// caps and sets the 180 degree yaw, and the unflip branch never runs.
 				if(isFlipped == false) {
 					Vector3 tmp = _startCap.position;
 					_startCap.position = _endCap.position;
 					_endCap.position = tmp;
 					trans.eulerAngles = new Vector3(0,180,0);
+					isFlipped = true;
 				}
 			}
 			else {
@@ -63,6 +62,7 @@ public class DecorProp : MonoBehaviour {
 					_startCap.position = _endCap.position;
 					_endCap.position = tmp;
 					trans.eulerAngles = new Vector3(0,0,0);
+					isFlipped = false;
 				}
 			}
 		}

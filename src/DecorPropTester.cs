@@ -22,7 +22,7 @@ public class DecorPropTester : MonoBehaviour
 	void Update () 
 	{
 		// Reassigning _decorProp in the inspector restarts at the new prop's start cap.
-		if (currentDecorProp != _decorProp)
+		if (_decorProp == null || currentDecorProp != _decorProp)
 		{
 			Init();
 			return;

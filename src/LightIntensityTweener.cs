@@ -35,8 +35,7 @@ public class LightIntensityTweener : MonoBehaviour {
 	
 	void Update() {
 		if(!AudioManager.isSongPlaying) {
-			// When playback stops, only the targets reset; the light keeps its current intensity
-			// and range because the easing runs only in the else branch.
+			// When playback stops, the targets reset and the light eases back to them.
 			SetTargetRange(startRange);
 			SetTargetIntensity(startIntensity);
 		}
@@ -51,13 +50,13 @@ public class LightIntensityTweener : MonoBehaviour {
 			db = db / divideMultiplier;
 			
 			SetTargetIntensity(Mathf.Lerp(startIntensity, maxIntensity, db));
-			// Moves 1/intensityEaseFactor of the remaining gap each frame; with 40, a gap of 2
-			// closes by 0.05 this frame, so the easing is frame-rate dependent.
-			_lightRef.intensity += (targetIntensity - _lightRef.intensity) / intensityEaseFactor;
 			
 			SetTargetRange(Mathf.Lerp(startRange, maxRange, db));
-			_lightRef.range += (targetRange - _lightRef.range) / rangeEaseFactor;
 		}
+		// Moves 1/intensityEaseFactor of the remaining gap each frame; with 40, a gap of 2
+		// closes by 0.05 this frame, so the easing is frame-rate dependent.
+		_lightRef.intensity += (targetIntensity - _lightRef.intensity) / intensityEaseFactor;
+		_lightRef.range += (targetRange - _lightRef.range) / rangeEaseFactor;
 	}
 	
 	public void SetTargetIntensity(float target) {

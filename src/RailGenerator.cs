@@ -70,11 +70,11 @@ public class RailGenerator : MonoBehaviour {
 
         dp.RandomizeScale();
         dp.RandomizeMaterial();
+        dProp.transform.parent = _startPoint;
+
         Vector3 v = _startPoint.localPosition;
         v.z = railExtent;
         dProp.transform.localPosition = v;
-
-        dProp.transform.parent = _startPoint;
 
         railExtent = dp._endCap.transform.position.z - _startPoint.transform.position.z;
     }

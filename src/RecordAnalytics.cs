@@ -38,7 +38,7 @@ public class RecordAnalytics : MonoBehaviour {
 
     public static void RecordEventWithParameters(string eventName, Dictionary<string, object> dict)
     {
-        if (isEnabled)
+        if (!isEnabled)
         {
             return;
         }

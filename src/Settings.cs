@@ -89,9 +89,8 @@ public class Settings : MonoBehaviour {
         }
         Debug.Log("reading from " + path + filename);
         var serializer = new System.Xml.Serialization.XmlSerializer(typeof(SettingsProfile));
-        var stream = new System.IO.FileStream(path + filename, System.IO.FileMode.Open);
-        parameters = serializer.Deserialize(stream) as SettingsProfile;
-        stream.Close();
+        using (var stream = new System.IO.FileStream(path + filename, System.IO.FileMode.Open))
+            parameters = serializer.Deserialize(stream) as SettingsProfile;
     }
 
     public void WriteSettingsData()

@@ -178,6 +178,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		mediaFilesInfo.Clear ();
 
 		currentView = mediaViews.Song;
+		browseOffset = 0;
 
 		// This assumes InitButtons has already created all itemsPerPage buttons; before that, the
 		// index would be out of range.
@@ -635,9 +636,12 @@ public class UIMediaBrowser : MonoBehaviour {
 		int scanCount= 0;
 		int scansPerFrame= 10;
 
-
+		// Primary storage is reached under /sdcard and again under /storage, so a file already
+		// found (same name, size and time) is not scanned a second time.
+		HashSet<string> scanned= new HashSet<string> ();
 
 		foreach (FileInfo f in files) {
+			scanned.Add (f.Name + "|" + f.Length + "|" + f.LastWriteTimeUtc.Ticks);
 			ParseFileForMediaInfo (f);
 			_scanningStatus.text =string.Format("Files:{0}\nScanning:\n{1}", mediaFilesInfo.Count, f.FullName);
 			count++;
@@ -662,6 +666,9 @@ public class UIMediaBrowser : MonoBehaviour {
 		}
 
 		foreach (FileInfo f in extfiles) {
+			if (!scanned.Add (f.Name + "|" + f.Length + "|" + f.LastWriteTimeUtc.Ticks)) {
+				continue;
+			}
 			ParseFileForMediaInfo (f);
 			_scanningStatus.text =string.Format("Files:{0}\nScanning:\n{1}", mediaFilesInfo.Count, f.FullName);
 			// External storage is scanned more slowly, yielding after every 6 files.

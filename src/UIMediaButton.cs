@@ -68,6 +68,8 @@ public class UIMediaButton : MonoBehaviour {
     /// store the new view, and going back would then have nowhere to return to.
     /// </summary>
     void OnButtonClick() {
+        //A row hidden through SetDisableButton(false) ignores the VR button as its click component does
+        if(!_button.enabled) return;
         //Determine what to do, based on the button's current functionality
         switch(buttonAction) {
             case buttonActions.SelectArtist:

@@ -72,8 +72,6 @@ public class UISongSelectController : MonoBehaviour
 
 		UIManager.instance.InitLoadingSong();
 
-		instance._loadingSong.gameObject.SetActive (false);
-
 		UITransitionManager._instance.InvokeTransition( UITransitionManager.uiTransitionTypes.DissolveFadeOut );
 
 		// Waits one frame at a time until the dissolve fade finishes, so the song loads only after
@@ -82,6 +80,8 @@ public class UISongSelectController : MonoBehaviour
 		{
 			yield return 0;
 		}
+
+		instance._loadingSong.gameObject.SetActive (false);
 
 		instance._fileBrowserRoot.SetActive (false);
 

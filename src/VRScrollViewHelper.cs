@@ -11,6 +11,7 @@ public class VRScrollViewHelper : MonoBehaviour
 	public VRStandardAssets.Utils.VRInteractiveItem _scrollUpButton;
 	public VRStandardAssets.Utils.VRInteractiveItem _scrollDownButton;
 	private float scrollDirection;
+	private Coroutine scrollCycle;
 
 	void OnEnable()
 	{
@@ -35,7 +36,7 @@ public class VRScrollViewHelper : MonoBehaviour
 
 		scrollDirection = .1f;
 		
-		StartCoroutine (ScrollCycle ());
+		scrollCycle = StartCoroutine (ScrollCycle ());
 	}
 
 
@@ -44,7 +45,8 @@ public class VRScrollViewHelper : MonoBehaviour
 		// Zeroing the direction is what ends ScrollCycle's loop.
 		scrollDirection = 0f;
 		
-		StopCoroutine (ScrollCycle ());
+		if (scrollCycle != null)
+			StopCoroutine (scrollCycle);
 	}
 
 
@@ -55,7 +57,7 @@ public class VRScrollViewHelper : MonoBehaviour
 
 		scrollDirection = -.1f;
 		
-		StartCoroutine (ScrollCycle ());
+		scrollCycle = StartCoroutine (ScrollCycle ());
 	}
 	
 	IEnumerator ScrollCycle()

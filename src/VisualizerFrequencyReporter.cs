@@ -68,6 +68,7 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
     //Go through entire song to find maximum magnitude
     public void FindMaxiumumMagnitude()
     {
+        maximumMagnitude = 0f;
         for (int i = 0; i < _rhythmTool.TotalFrames - 1; i++)
         {
             maximumMagnitude = Mathf.Max(maximumMagnitude, rtAll.magnitude[i]);
@@ -83,14 +84,14 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
 
 	void Update()
 	{
-		// Runs once for each frame elapsed since the last Update (10 to 13 gives 3 passes). Every
-		// pass reads CurrentFrame, so the latest frame's values are what remain.
+		// Runs once for each frame elapsed since the last Update (10 to 13 gives 3 passes), each pass
+		// on its own frame, so the latest frame's values are what remain.
 		for (int i = lastFrame + 1; i < _rhythmTool.CurrentFrame + 1; i++) {
 			// Stopping mid-loop leaves lastFrame in place, so playback resumes from there.
 			if (!AudioManager.isSongPlaying)
 				return;
 
-			int playerFrame = _rhythmTool.CurrentFrame;
+			int playerFrame = i;
 
             bassValue = rtLow.magnitude[playerFrame];
             midValue = rtMid.magnitude[playerFrame];
@@ -150,7 +151,7 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
 				allStrength = 0;
 			}
 
-			bool currentFrameIsbeat = _rhythmTool.IsBeat(_rhythmTool.CurrentFrame) == 1;
+			bool currentFrameIsbeat = _rhythmTool.IsBeat(playerFrame) == 1;
 
 			// Fires only on transitions: true on entering a beat, false on leaving it.
 			if (currentFrameIsbeat != lastFrameIsBeat) {

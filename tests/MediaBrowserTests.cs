@@ -36,6 +36,7 @@ public class MediaBrowserTests
 	{
 		using var music = new Music();
 		using var g = new Game();
+		music.AlsoUnderStorage();
 		for (int i = 0; i < 12; i++) music.Add("song" + i + ".mp3", "Artist " + (char)('A' + i), "Album", "Title " + i);
 		g.Run("click _buttonPressSettingsButton", "click _closeButton", "click _startButton");
 		Assert.Matches(@"^Files:1[12]\nScanning:\n" + music.Folder + "/song", Text(g, "_scanningStatus"));
@@ -103,7 +104,12 @@ public class MediaBrowserTests
 		Assert.Equal(y, scroll.normalizedPosition.y);
 		g.Run("gaze _scrollUpButton", "wait 2");
 		Assert.Equal(1f, scroll.normalizedPosition.y);
+		g.Run("gaze _scrollDownButton", "wait 0.25", "gaze", "wait 0.1", "gaze _scrollDownButton", "wait 0.5");
+		Assert.InRange(scroll.normalizedPosition.y, 0.45f, 0.55f);
 
+		g.Find<UIMediaButton>("MediaButton_1").SetDisableButton(false);
+		g.Run("gaze MediaButton_1", "press");
+		Assert.Equal("DISPLAYING ALL ARTISTS", Text(g, "_displayingText"));
 		g.Run("gaze MediaButton_0", "press");
 		Assert.Equal(("Alpha Crew", "First Album"), (Text(g, "_headerText"), Entries(g)[0]));
 

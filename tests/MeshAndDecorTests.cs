@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -42,7 +43,7 @@ public class MeshAndDecorTests
 	}
 
 	[Fact]
-	public void DecorPropTester_MovesAlongTheDecorationAndRecyclesItAtTheEndCap()
+	public void DecorPropTester_MovesAlongTheDecorationAndRecyclesItAtTheEndCap_AFlippablePropTurnsAndTurnsBack()
 	{
 		using (var game = new Game(boot: false))
 		{
@@ -69,6 +70,18 @@ public class MeshAndDecorTests
 			float scale = prop.transform.localScale.x;
 			Assert.InRange(scale, 2f, 3f);
 			Assert.InRange(tester.transform.position.z, 0f, 60f);
+
+			// a flippable prop turns round with its caps swapped, and back again
+			prop.canBeFlipped = true;
+			var seen = new HashSet<bool>();
+			for (int i = 0; i < 20; i++)
+			{
+				prop.RandomizeScale();
+				bool turned = prop.transform.eulerAngles.y > 90f;
+				Assert.Equal(turned, prop._startCap.localPosition.z > prop._endCap.localPosition.z);
+				seen.Add(turned);
+			}
+			Assert.Equal(2, seen.Count);
 		}
 	}
 }

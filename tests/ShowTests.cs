@@ -46,6 +46,7 @@ public class ShowTests
 			music.Add("a.mp3", "Artist", "Album", "Beat");
 			using (var game = Browse())
 			{
+				RailGenerator.instance._startPoint.position = new Vector3(0f, 0f, 50f);
 				game.Run("click MediaButton_0");
 				Assert.True(UITransitionManager.isAnimating);
 				Assert.True(game.Shows("_loadingSongText"));
@@ -62,7 +63,7 @@ public class ShowTests
 				Assert.Contains("Loading Complete. Starting Show", log);
 				Assert.Equal(new[] { "3", "2", "1", "0" }, counts);
 				Assert.False(game.Shows("_loadingSongText"));
-				Assert.NotEmpty(RailGenerator.instance._allSpawnedDecors);
+				Assert.Equal(50f, RailGenerator.instance._allSpawnedDecors[0].transform.position.z);
 				Assert.True(game.Shows("_floorText"));
 				Assert.True(Source.isPlaying);
 				Assert.Equal("a", Source.clip.name);
@@ -275,7 +276,7 @@ public class ShowTests
 	}
 
 	[Fact]
-	public void ASongThatCannotBeDecoded_LeavesTheLoadingScreenUpWithoutACrash()
+	public void ASongThatCannotBeDecodedOrRead_LeavesTheLoadingScreenUpWithoutACrash()
 	{
 		using (var music = new Music())
 		{
@@ -289,6 +290,41 @@ public class ShowTests
 				Assert.DoesNotContain("Starting Show", log);
 				Assert.True(game.Shows("_loadingSongText"));
 				Assert.False(Source.clip.isReadyToPlay);
+			}
+			path = music.Add("b.mp3", "Artist", "Album", "Beat");
+			using (var game = Browse())
+			{
+				game.Run("click MediaButton_0");
+				File.Delete(path);   // gone while the screen fades
+				string log = game.Run("wait 10");
+				Assert.Contains("WWW download had an error", log);
+				Assert.DoesNotContain("Feeding Rhythm Tool", log);
+				Assert.DoesNotContain("Nom Nom", log);
+				Assert.True(game.Shows("_loadingSongText"));
+			}
+		}
+	}
+
+	[Fact]
+	public void AtTenFramesASecond_EveryRhythmFrameIsReportedOnce_AndTheSongsOwnPeakNormalizes()
+	{
+		using (var music = new Music())
+		{
+			music.Add("a.mp3", "Artist", "Album", "Beat");
+			using (var game = Browse())
+			{
+				VisualizerFrequencyReporter.maximumMagnitude = 100f;   // left by a louder song
+				Application.targetFrameRate = 10;
+				Play(game, "MediaButton_0");
+				var magnitudes = VisualizerFrequencyReporter.rtAll.magnitude;
+				Assert.Equal(magnitudes.Take(magnitudes.Length - 1).Max(), VisualizerFrequencyReporter.maximumMagnitude);
+				int beats = 0;
+				var changes = new List<int>();
+				VisualizerFrequencyReporter.instance.onBeatChange.AddListener(on => { if (on) beats++; });
+				VisualizerFrequencyReporter.instance.onChange.AddListener(changes.Add);
+				game.Run("wait 5.9");
+				Assert.InRange(beats, 10, 12);
+				Assert.Single(changes);
 			}
 		}
 	}
