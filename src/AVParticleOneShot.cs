@@ -25,7 +25,7 @@ public class AVParticleOneShot : MonoBehaviour {
 			Debug.Log("Called : " + called);
 			// Count is linear in loudness: with 10000 max and allValue at half of
 			// maximumMagnitude, 5000 particles emit; the cast truncates.
-			int _particleCount = (int)((float)maxParticleCount * (VisualizerFrequencyReporter.instance.allValue / (float)VisualizerFrequencyReporter.maximumMagnitude));
+			int _particleCount = (int)(maxParticleCount * (VisualizerFrequencyReporter.instance.allValue / VisualizerFrequencyReporter.maximumMagnitude));
 			_p.particleCount = _particleCount;
 			Debug.Log("Particle count is : " + _particleCount);
 			_p.Emit(true);

@@ -42,15 +42,15 @@ public class QualityManager : MonoBehaviour
 				switch( Settings.parameters.qualitySetting )
 				{
 				case qualityTypes.Low:
-					cam.farClipPlane = (float)lowQualityFarClipAmount;
+					cam.farClipPlane = lowQualityFarClipAmount;
 					_skySphere.localScale = new Vector3( lowQualitySphereScale, lowQualitySphereScale, lowQualitySphereScale );
 					break;
 				case qualityTypes.Mid:
-					cam.farClipPlane = (float)midQualityFarClipAmount;
+					cam.farClipPlane = midQualityFarClipAmount;
 					_skySphere.localScale = new Vector3( midQualitySphereScale, midQualitySphereScale, midQualitySphereScale );
 					break;
 				case qualityTypes.High:
-					cam.farClipPlane = (float)highQualityFarClipAmount;
+					cam.farClipPlane = highQualityFarClipAmount;
 					_skySphere.localScale = new Vector3( highQualitySphereScale, highQualitySphereScale, highQualitySphereScale );
 					break;
 				}

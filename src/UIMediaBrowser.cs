@@ -271,7 +271,7 @@ public class UIMediaBrowser : MonoBehaviour {
 	void UpdatePageStats(int count){
 		// Rounds up so a partial last page counts. For example, 37 items at 18 per page gives 3
 		// pages.
-		int pages= Mathf.CeilToInt((float)count / (float)itemsPerPage);
+		int pages= Mathf.CeilToInt((float)count / itemsPerPage);
 		_pageStats.text= string.Format("Page {0} of {1}", browseOffset+1, pages);
 		UpdateNavButtons (count);
 	}
@@ -291,7 +291,7 @@ public class UIMediaBrowser : MonoBehaviour {
 
 		int ii = 0;
 		while (ii < itemsPerPage) {
-			GameObject go= Instantiate (_mediaFileButton) as GameObject;
+			GameObject go= Instantiate (_mediaFileButton);
 			go.transform.SetParent (_mediaGrid);
 			Vector3 pos= go.transform.localPosition;
 			pos.z= 0;
@@ -309,7 +309,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		char[] alphabutt= alpha.ToCharArray();
 		int bb= 0;
 		while (bb < alphabutt.Length) {
-			GameObject go= Instantiate (_alphabetPip) as GameObject;
+			GameObject go= Instantiate (_alphabetPip);
 			go.transform.SetParent (_alphabetPipGrid);
 			Vector3 pos= go.transform.localPosition;
 			pos.z= 0;
@@ -768,7 +768,7 @@ public class UIMediaBrowser : MonoBehaviour {
 			// object if the list is already ordered by artist name; an artist that reappears later
 			// is found again through DoesArtistAlreadyExist and extended.
 			while (mediaFilesInfo [ii].artistName == ma.name) {
-				_progressMeter.normalizedValue = (float)ii / (float)mediaFilesInfo.Count;
+				_progressMeter.normalizedValue = (float)ii / mediaFilesInfo.Count;
 				Song ms = new Song ();
 				ms.id= GenerateId();
 				if (mediaFilesInfo [ii].songName == null) {
@@ -848,7 +848,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		startTime = Time.time;
 		parseCount = 0;
 		for (int jj = 0; jj < mediaArtists.Count; jj++) {
-			_progressMeter.normalizedValue= (float)jj/(float)mediaArtists.Count;
+			_progressMeter.normalizedValue= (float)jj/mediaArtists.Count;
 			for (int a = 0; a < mediaArtists [jj].albums.Count; a++) {
 				mediaAlbums.Add (mediaArtists [jj].albums [a]);
 			}
@@ -971,7 +971,7 @@ public class UIMediaBrowser : MonoBehaviour {
 					TagLib.File file= TagLib.File.Create(filePathString);
 					TagLib.Tag tags= file.Tag;
 					if(tags.Pictures.Length >= 1){
-						byte[] bin = (byte[])(tags.Pictures[0].Data.Data);
+						byte[] bin = tags.Pictures[0].Data.Data;
 
 						Texture2D tex= new Texture2D(1,1);				
 						tex.LoadImage(bin);
@@ -979,7 +979,7 @@ public class UIMediaBrowser : MonoBehaviour {
 						Rect rec= new Rect(0, 0, tex.width, tex.height);
 						// With a pivot at the bottom-left corner and 0.01 units per pixel, the
 						// sprite is 100 world units for each source pixel.
-						sp= Sprite.Create(tex, rec, new Vector2(0,0), (float).01, 0, SpriteMeshType.FullRect);
+						sp= Sprite.Create(tex, rec, new Vector2(0,0), .01f, 0, SpriteMeshType.FullRect);
 					}
 					file.Dispose();
 				}catch{
