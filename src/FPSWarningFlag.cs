@@ -11,7 +11,7 @@ public class FPSWarningFlag : MonoBehaviour
 
 	public void Init( Color flagColor)
 	{
-		base.gameObject.GetComponent<UnityEngine.UI.Image>().color = flagColor;
+		gameObject.GetComponent<UnityEngine.UI.Image>().color = flagColor;
 		spawnTime = Time.time;
 		// Cancels pending steps so a repeat Init restarts the sequence instead of mixing two
 		// timelines.

@@ -123,8 +123,6 @@ public class Locomotion : MonoBehaviour, IVisTriggerTarget
 
     void DoLocomotion()
     {
-        RhythmTool rT = AudioManager.instance._rhythmTool;
-
 		float tMod = 1;
 		if(VisualizerFrequencyReporter.instance.isChange)
 		{

@@ -11,7 +11,6 @@ public class RecordAnalytics : MonoBehaviour {
 
     private void Awake()
     {
-        string ID;
         string sUDID = PlayerPrefs.GetString("androidUDID");
         if (sUDID==null || sUDID == string.Empty)
         {
@@ -24,8 +23,7 @@ public class RecordAnalytics : MonoBehaviour {
         {
             print("Found an existing androidUDID:" + sUDID);
         }
-        ID = sUDID;
-        Analytics.SetUserId(ID);
+        Analytics.SetUserId(sUDID);
     }
 
     public static void RecordEvent(string eventName)

@@ -36,7 +36,7 @@ public class UIPauseController : MonoBehaviour {
         _selectVRMode.gameObject.SetActive(false);
 
         //Song info
-        _textCurrentTrack.text = string.Format("{0} - {1}", AudioManager.currentSong.artistName, AudioManager.currentSong.name); ;
+        _textCurrentTrack.text = string.Format("{0} - {1}", AudioManager.currentSong.artistName, AudioManager.currentSong.name);
         _trackProgressSlider.value = AudioManager.GetSongProgress();
     }
 

@@ -234,8 +234,7 @@ public class VRTypesManager : MonoBehaviour
 	/// </summary>
 	public bool DoesCurrentVRQualifyForRecenter()
 	{
-		bool toRet = Settings.parameters.currentVRType == VRTypes.Cardboard || Settings.parameters.currentVRType == VRTypes.Oculus || Settings.parameters.currentVRType == VRTypes.GearVR;
-		return toRet;
+		return Settings.parameters.currentVRType == VRTypes.Cardboard || Settings.parameters.currentVRType == VRTypes.Oculus || Settings.parameters.currentVRType == VRTypes.GearVR;
 	}
 
 	/// <summary>

@@ -86,12 +86,10 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
 	{
 		// Runs once for each frame elapsed since the last Update (10 to 13 gives 3 passes), each pass
 		// on its own frame, so the latest frame's values are what remain.
-		for (int i = lastFrame + 1; i < _rhythmTool.CurrentFrame + 1; i++) {
+		for (int playerFrame = lastFrame + 1; playerFrame < _rhythmTool.CurrentFrame + 1; playerFrame++) {
 			// Stopping mid-loop leaves lastFrame in place, so playback resumes from there.
 			if (!AudioManager.isSongPlaying)
 				return;
-
-			int playerFrame = i;
 
             bassValue = rtLow.magnitude[playerFrame];
             midValue = rtMid.magnitude[playerFrame];
@@ -165,7 +163,7 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
 			}
 			lastFrameIsBeat = currentFrameIsbeat;
 
-			lastFrame = i;
+			lastFrame = playerFrame;
 		}
 	}
 }
