@@ -58,13 +58,13 @@ public class AudioManager : MonoBehaviour {
 		currentSong = sng;
 		Debug.Log(string.Format("Loading {0} - {1}", sng.artistName, sng.name ));
 
-		string song = sng.filePath;
-		if(song == string.Empty || song == null) {return;}
-		song = song.Replace("\\", "/");
-		StartCoroutine(LoadSongProcess(song));
+		string songPath = sng.filePath;
+		if(songPath == string.Empty || songPath == null) {return;}
+		songPath = songPath.Replace("\\", "/");
+		StartCoroutine(LoadSongProcess(songPath));
 	}
 
-	public IEnumerator LoadSongProcess( string song ) {
+	public IEnumerator LoadSongProcess( string songPath ) {
 		// Waits for Unity's cache system before starting the WWW load.
 		while(Caching.ready == false) {
 			yield return null;
@@ -72,7 +72,7 @@ public class AudioManager : MonoBehaviour {
 		
 		isSongReady = false;		
 		//url to the place where the song is for WWW
-		using (WWW www = new WWW("file://" + song)) {
+		using (WWW www = new WWW("file://" + songPath)) {
 			Debug.Log("Loading song : " + www.url);
 			//wait for the download to complete
 			while(!www.isDone) {
@@ -89,7 +89,7 @@ public class AudioManager : MonoBehaviour {
 			
 			//get the audioclip and name it after the file
 			AudioClip ac = www.GetAudioClip (false,false);
-			ac.name = System.IO.Path.GetFileNameWithoutExtension (song);
+			ac.name = System.IO.Path.GetFileNameWithoutExtension (songPath);
 			
 			_rhythmTool.NewSong(ac);
 			

@@ -28,10 +28,10 @@ public class RecordAnalytics : MonoBehaviour {
 
     public static void RecordEvent(string eventName)
     {
-        Dictionary<string, object> x = new Dictionary<string, object>();
-        x.Add(eventName,true);
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        parameters.Add(eventName,true);
 
-        Analytics.CustomEvent("Recorded Events", x);
+        Analytics.CustomEvent("Recorded Events", parameters);
     }
 
     public static void RecordEventWithParameters(string eventName, Dictionary<string, object> dict)
@@ -47,12 +47,12 @@ public class RecordAnalytics : MonoBehaviour {
     public static void RecordSongPlay(string artist, string song, int songRating, int generalRating)
     {
         string eventName = "Song Rating";
-        Dictionary<string, object> x = new Dictionary<string, object>();
-        x.Add("artist", artist);
-        x.Add("name", song);
-        x.Add("song rating", songRating);
-        x.Add("general rating", generalRating);
-        Analytics.CustomEvent(eventName, x);
+        Dictionary<string, object> parameters = new Dictionary<string, object>();
+        parameters.Add("artist", artist);
+        parameters.Add("name", song);
+        parameters.Add("song rating", songRating);
+        parameters.Add("general rating", generalRating);
+        Analytics.CustomEvent(eventName, parameters);
     }
 
     private void OnApplicationQuit()
@@ -61,12 +61,12 @@ public class RecordAnalytics : MonoBehaviour {
         {
             RecordEvent("User quit without playing song");
         }
-        Dictionary<string, object> x = new Dictionary<string, object>();
-        x.Add("VR Type", Settings.parameters.currentVRType);
-        Analytics.CustomEvent("VR Types Selected", x);
+        Dictionary<string, object> vrTypeParameters = new Dictionary<string, object>();
+        vrTypeParameters.Add("VR Type", Settings.parameters.currentVRType);
+        Analytics.CustomEvent("VR Types Selected", vrTypeParameters);
 
-        Dictionary<string, object> y = new Dictionary<string, object>();
-        y.Add("Play Count", GlobalManager.playCount);
-        Analytics.CustomEvent("No of Songs Played Per Session", y);
+        Dictionary<string, object> playCountParameters = new Dictionary<string, object>();
+        playCountParameters.Add("Play Count", GlobalManager.playCount);
+        Analytics.CustomEvent("No of Songs Played Per Session", playCountParameters);
     }
 }

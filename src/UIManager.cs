@@ -92,8 +92,8 @@ public class UIManager : MonoBehaviour {
     }
 
     public void SetParticlesEmit(ParticlePlayground.PlaygroundParticlesC[] particles, bool setTo) {
-        foreach(ParticlePlayground.PlaygroundParticlesC particleQueue in particles) {
-            particleQueue.Emit(setTo);
+        foreach(ParticlePlayground.PlaygroundParticlesC particleSystem in particles) {
+            particleSystem.Emit(setTo);
         }
     }
 

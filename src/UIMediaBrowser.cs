@@ -590,7 +590,7 @@ public class UIMediaBrowser : MonoBehaviour {
 		return songIndex;
 	}
 
-	int DoesArtistAlreadyExist(string artistName){
+	int RetrieveArtistIndex(string artistName){
 		int artistIndex= -1;
 		for (int idx = 0; idx < mediaArtists.Count; idx++) {
 			if (mediaArtists [idx].name == artistName) {
@@ -754,7 +754,7 @@ public class UIMediaBrowser : MonoBehaviour {
 
 			bool isNewArtist= false;
 			Artist ma;
-			int checkIndex = DoesArtistAlreadyExist (artistName);
+			int checkIndex = RetrieveArtistIndex (artistName);
 			if (checkIndex != -1) {
 				ma = mediaArtists [checkIndex];
 			} else {
@@ -766,7 +766,7 @@ public class UIMediaBrowser : MonoBehaviour {
 
 			// Groups consecutive entries by artist, so songs of one artist only land in one Artist
 			// object if the list is already ordered by artist name; an artist that reappears later
-			// is found again through DoesArtistAlreadyExist and extended.
+			// is found again through RetrieveArtistIndex and extended.
 			while (mediaFilesInfo [ii].artistName == ma.name) {
 				_progressMeter.normalizedValue = (float)ii / mediaFilesInfo.Count;
 				Song ms = new Song ();

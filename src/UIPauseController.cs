@@ -21,7 +21,7 @@ public class UIPauseController : MonoBehaviour {
         _skipToNextSong.onClick.AddListener(OnClickSkipToNextSong);
         _recenter.onClick.AddListener(OnClickRecenter);
         _resume.onClick.AddListener(OnClickResume);
-        _quitToTitle.onClick.AddListener(OnClickQuitToTItle);
+        _quitToTitle.onClick.AddListener(OnClickQuitToTitle);
     }
 
     /// <summary>
@@ -77,7 +77,7 @@ public class UIPauseController : MonoBehaviour {
         Manager.instance.ResumeShow();
     }
 
-    public void OnClickQuitToTItle() {
+    public void OnClickQuitToTitle() {
         Manager.instance.QuitShow();
     }
 }

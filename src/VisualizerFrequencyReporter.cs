@@ -58,7 +58,7 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
 		rtHigh = _rhythmTool.High;
 		rtAll = _rhythmTool.All;
 
-        FindMaxiumumMagnitude();
+        FindMaximumMagnitude();
 
 		lastFrame = 0;
 		lastFrameIsBeat = false;
@@ -66,7 +66,7 @@ public class VisualizerFrequencyReporter : MonoBehaviour {
     }
 
     //Go through entire song to find maximum magnitude
-    public void FindMaxiumumMagnitude()
+    public void FindMaximumMagnitude()
     {
         maximumMagnitude = 0f;
         for (int i = 0; i < _rhythmTool.TotalFrames - 1; i++)
