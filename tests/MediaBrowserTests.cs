@@ -1,4 +1,4 @@
-// Issue 4: the media scan (Media.xml, Cache.xml) and the song browser (views, paging, pips, history).
+// The media scan (Media.xml, Cache.xml) and the song browser (views, paging, pips, history).
 using System.IO;
 using System.Linq;
 using UnityEngine;
